@@ -1,6 +1,5 @@
 using torneTec.PlatformBase;
 using torneTec.PlatformManagement.Automation;
-using torneTec.PlatformManagement.User;
 using torneTec.Visualization;
 using torneTec.Visualization.PropertyGrid;
 using System;

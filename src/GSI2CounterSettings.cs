@@ -1,7 +1,6 @@
 using torneTec.PlatformObjects.XCP;
 using torneTec.PlatformBase;
 using torneTec.PlatformManagement.Automation;
-using torneTec.PlatformManagement.User;
 using System;
 using System.Runtime.InteropServices;
 using AutomationFlag = torneTec.Common.Automation.AutomationFlag;

@@ -1,5 +1,4 @@
 using torneTec.PlatformManagement.Automation;
-using torneTec.PlatformManagement.User;
 using torneTec.Visualization;
 using torneTec.Visualization.PropertyGrid;
 using System;

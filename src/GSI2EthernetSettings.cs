@@ -6,7 +6,6 @@ using System.Runtime.InteropServices;
 using System.Reflection;
 
 using torneTec.PlatformManagement.Automation;
-using torneTec.PlatformManagement.Automation.BaseTypes;
 using torneTec.PlatformObjects.Common.Resources;
 using torneTec.PlatformObjects.Ethernet;
 using torneTec.PlatformObjects.Properties;

@@ -4,10 +4,8 @@ using System.Runtime.InteropServices;
 using torneTec.Visualization.PropertyGrid;
 using torneTec.Visualization;
 using System.ComponentModel.Design;
-using torneTec.PlatformManagement.GSI;
 using torneTec.PlatformManagement.Automation;
 using torneTec.Common.Automation;
-using torneTec.PlatformObjects.GSI2.Resources;
 using torneTec.PlatformObjects.Common;
 using torneTec.PlatformManagement;
 

@@ -4,7 +4,6 @@ using System.Runtime.ExceptionServices;
 using System.Runtime.InteropServices;
 
 using torneTec.Common.InterfaceDefinitions.DeviceInterfacesLib.XCP;
-using torneTec.Platform.Gsi2InterfaceLibrary;
 
 using torneTec.PlatformBase;
 using torneTec.PlatformManagement.Automation;
@@ -219,16 +218,15 @@ namespace torneTec.PlatformObjects.GSI2
 
         #region IPmCalibrationPlatformTransportLayerLoggingEx member
         /// <summary>
-        /// The propertyName argument is ignored: both the directory and "MaxFileSize" are always
-        /// raised. "MaxFileSize" is not the name of a member here, and a grid binding to
-        /// MaxFileSizeForGrid does not match it. Always returns 0.
+        /// The propertyName argument is ignored: both the directory and MaxFileSizeForGrid are
+        /// always raised. Always returns 0.
         /// </summary>
         public int OnSingleDevicePropertyChanged(string propertyName)
         {
             if (PropertyChanged != null)
             {
                 PropertyChanged(this, new PropertyChangedEventArgs(nameof(LogFilesDirectoryName)));
-                PropertyChanged(this, new PropertyChangedEventArgs("MaxFileSize"));
+                PropertyChanged(this, new PropertyChangedEventArgs(nameof(MaxFileSizeForGrid)));
             }
             return 0;
         }

@@ -20,7 +20,6 @@ using torneTec.InterfaceDefinitions.PlatformManagement;
 using torneTec.PlatformManagement.Automation;
 using torneTec.InterfaceDefinitions.DeviceInterfaces;
 using torneTec.Common.InterfaceDefinitions.DeviceInterfacesLib;
-using torneTec.PlatformObjects.XCP.TLComSettings;
 using torneTec.Visualization;
 using torneTec.Visualization.PropertyGrid;
 using System.ComponentModel;
@@ -374,7 +373,7 @@ namespace torneTec.PlatformObjects
         {
             // Each device property name is routed to the settings objects that show it. An unknown
             // name is not an error; it only reaches the final gsi2Settings update.
-            if (propertyName.Equals("LogFileDir") || propertyName.Equals("MaxFileSize"))
+            if (propertyName.Equals("TlLogDir") || propertyName.Equals("TlLogMaxSize"))
             {
                 gsi2TLSettings.TransportLayerLogging.OnSingleDevicePropertyChanged(propertyName);
             }
@@ -404,9 +403,11 @@ namespace torneTec.PlatformObjects
                     PropertyChanged(this, new System.ComponentModel.PropertyChangedEventArgs("ConfigurationCheckForPropertyGrid"));
                 }
             }
-            // gsi2Settings sees every property change, including the names already handled above.
+            // gsi2Settings and its time stamp settings see every property change, including the
+            // names already handled above.
             // The method always returns 0.
             gsi2Settings.UpdateProperty(propertyName);
+            gsi2Settings.Advanced.TimeStampSettings.UpdateProperty(propertyName);
             return 0;
         }
 
