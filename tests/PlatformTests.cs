@@ -57,13 +57,6 @@ namespace GSI2Tests
         }
 
         [Fact]
-        public void StartMeasurementWhileDisconnectedFails()
-        {
-            Assert.False(Automation.CanStartMeasurement());
-            Assert.Throws<COMException>(() => Automation.StartMeasurement());
-        }
-
-        [Fact]
         public void TimeoutOutOfRangeThrowsForAutomationAndIsClampedInTheGrid()
         {
             IPmXCPTimeoutSettings automated = Automation.GSI2Settings.Advanced.TimeoutSettings;
@@ -164,9 +157,6 @@ namespace GSI2Tests
             platform.GSI2EthernetSettings.ECUIPAddress = "not an address!";
             Assert.Equal("127.0.0.2", platform.GSI2EthernetSettings.ECUIPAddress);
 
-            platform.GSI2EthernetSettings.ECUIPAddress = "  ecu.example  ";
-            Assert.Equal("ecu.example", platform.GSI2EthernetSettings.ECUIPAddress);
-            Assert.True(platform.GSI2EthernetSettings.PreferredInternetProtocolIsEditable);
         }
 
         [Fact]

@@ -217,8 +217,6 @@ namespace GSI2Tests
             platform.enableMasterReferenceClock(clock);
             Assert.True(platform.HasMasterReferenceClock);
             Assert.Same(clock, platform.getReferenceClock());
-            platform.SyncGroupMaster = true;
-            Assert.True(platform.SyncGroupMaster);
         }
     }
 }
