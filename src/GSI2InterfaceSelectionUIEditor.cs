@@ -29,8 +29,8 @@ namespace torneTec.PlatformObjects.GSI2
             GSI2Platform platform = settings.GetPlatform();
 
             using (Form dialog = new Form())
-            using (GSI2InterfaceSelectionControl selectionControl = new GSI2InterfaceSelectionControl())
             {
+                GSI2InterfaceSelectionControl selectionControl = new GSI2InterfaceSelectionControl();
                 Button okButton = new Button { Text = Resources.IDS_GSI2InterfaceSelection_OKButtonText, DialogResult = DialogResult.OK, Dock = DockStyle.Right };
                 Button cancelButton = new Button { Text = Resources.IDS_GSI2InterfaceSelection_CancelButtonText, DialogResult = DialogResult.Cancel, Dock = DockStyle.Right };
                 Panel buttonPanel = new Panel { Dock = DockStyle.Bottom, Height = 30, Padding = new Padding(4) };
