@@ -374,11 +374,6 @@ namespace torneTec.PlatformObjects.Controls
             Controls.Add(list);
         }
 
-        public ListView List
-        {
-            get { return list; }
-        }
-
         public void InitData(PmMemorySegments memorySegments)
         {
             list.Items.Clear();
