@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.ComponentModel;
 using System.Linq;
 using System.Runtime.InteropServices;
+using System.Text.RegularExpressions;
 using torneTec.Common.InterfaceDefinitions.DeviceInterfacesLib;
 using torneTec.InterfaceDefinitions.PlatformManagement.Util;
 using torneTec.PlatformManagement.Automation;
@@ -167,6 +168,41 @@ namespace GSI2Tests
             platform.GSI2EthernetSettings.PreferredInternetProtocol = InternetProtocol.IPv6;
             Assert.Equal(InternetProtocol.IPv6, platform.GSI2EthernetSettings.PreferredInternetProtocol);
             Assert.Throws<ArgumentOutOfRangeException>(() => platform.GSI2EthernetSettings.PreferredInternetProtocol = (InternetProtocol)7);
+        }
+
+        [Fact]
+        public void GridShowsTextsAndNoResourceKeys()
+        {
+            List<string> keys = new List<string>();
+            CollectResourceKeys(platform, "GSI2Platform", keys, new HashSet<object>());
+            Assert.True(keys.Count == 0, string.Join(Environment.NewLine, keys));
+        }
+
+        /// <summary>Walks the properties as the grid shows them, into every expandable settings object.</summary>
+        private static void CollectResourceKeys(object instance, string path, List<string> keys, HashSet<object> seen)
+        {
+            if (!seen.Add(instance))
+            {
+                return;
+            }
+            foreach (PropertyDescriptor property in TypeDescriptor.GetProperties(instance, new Attribute[] { BrowsableAttribute.Yes }))
+            {
+                foreach (string text in new[] { property.DisplayName, property.Description })
+                {
+                    if (text != property.Name && Regex.IsMatch(text ?? "", "^[A-Za-z0-9]+(_[A-Za-z0-9]+)+$"))
+                    {
+                        keys.Add(path + "." + property.Name + ": " + text);
+                    }
+                }
+                if (property.Converter.GetPropertiesSupported())
+                {
+                    object value = property.GetValue(instance);
+                    if (value != null)
+                    {
+                        CollectResourceKeys(value, path + "." + property.Name, keys, seen);
+                    }
+                }
+            }
         }
     }
 }
