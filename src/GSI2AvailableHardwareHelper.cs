@@ -65,7 +65,7 @@ namespace torneTec.PlatformObjects.GSI2
         /// <summary>
         /// Identifies the subnet mask associated to a given IP address (of a network card).
         /// 
-        /// Returns the localhost subnet mask (255.0.0.0) if it is the local host,
+        /// Returns the localhost subnet mask (255.0.0.0) if it is in the loopback subnet,
         /// 0.0.0.0 if not found.
         /// </summary>
         /// <param name="networkAdapterIPAddress">
@@ -76,7 +76,7 @@ namespace torneTec.PlatformObjects.GSI2
         /// </returns>
         public static string GetNetworkAdapterSubnetMask(string networkAdapterIPAddress)
         {
-            if (IsLocalHostIPAddress(networkAdapterIPAddress))
+            if (IsSameSubnet(LocalhostIPAddress, LocalhostSubnetMask, networkAdapterIPAddress, LocalhostSubnetMask))
             {
                 return GSI2AvailableHardwareHelper.LocalhostSubnetMask;
             }

@@ -264,9 +264,9 @@ namespace torneTec.PlatformObjects.GSI2
                 for (int sortedIx = 0; sortedIx < sortedList.Count; sortedIx++)
                 {
                     // Parsed on every comparison; the list is small enough that the quadratic cost
-                    // does not matter.
-                    UInt32 nextIP = GSI2AvailableHardwareHelper.IPAddress_StringToUInt32(curInterface.IPAddress);
-                    UInt32 sortIP = GSI2AvailableHardwareHelper.IPAddress_StringToUInt32(sortedList[sortedIx].IPAddress);
+                    // does not matter. Turned to host order so that the first byte weighs most.
+                    UInt32 nextIP = (UInt32)System.Net.IPAddress.NetworkToHostOrder((int)GSI2AvailableHardwareHelper.IPAddress_StringToUInt32(curInterface.IPAddress));
+                    UInt32 sortIP = (UInt32)System.Net.IPAddress.NetworkToHostOrder((int)GSI2AvailableHardwareHelper.IPAddress_StringToUInt32(sortedList[sortedIx].IPAddress));
 
                     if ((nextIP < sortIP) || ((nextIP == sortIP) && (curInterface.Port < sortedList[sortedIx].Port)))
                     {

@@ -315,9 +315,21 @@ namespace torneTec.PlatformObjects.GSI2
         /// <param name="e">The event arguments.</param>
         private void SelectionDataTreeView_AfterCheck(object sender, DataGridTreeViewNodeEventArgs e)
         {
-            // Stores whichever node raised the event, even when it was unchecked, so the result
-            // follows the last check change rather than the current checked state.
-            checkedNode = e.Node;
+            // One port is selected: checking a port unchecks the one checked before, and
+            // unchecking the checked port leaves no selection.
+            if (e.Node.Checked)
+            {
+                DataGridTreeViewNode previousNode = checkedNode;
+                checkedNode = e.Node;
+                if (null != previousNode && previousNode != e.Node)
+                {
+                    previousNode.Checked = false;
+                }
+            }
+            else if (e.Node == checkedNode)
+            {
+                checkedNode = null;
+            }
         }
 
         private DataGridTreeViewNode AddInterfaceNode(IGSI2HardwareInterfaceInfo hardwareInfo, string ipAddress, string hostName)

@@ -4,6 +4,8 @@ using System.ComponentModel;
 using System.Drawing;
 using System.IO;
 using System.Linq;
+using System.Net.NetworkInformation;
+using System.Net.Sockets;
 using System.Runtime.InteropServices;
 using System.Windows.Forms;
 using System.Windows.Forms.Design;
@@ -51,6 +53,22 @@ namespace GSI2Tests
             return AllControls(parent).OfType<DataGridTreeView>().Single();
         }
 
+        private GSI2InterfaceSelectionWizardPage ConfigurePage()
+        {
+            return (GSI2InterfaceSelectionWizardPage)platform.ProvideWizardPages(WizardPurpose.Configure, 0)[0];
+        }
+
+        /// <summary>Shows the page in a wizard whose OK validates it, as the example host does.</summary>
+        private static void Validate(Control page)
+        {
+            using (Form wizard = new Form())
+            {
+                wizard.Controls.Add(page);
+                wizard.Show();
+                wizard.ValidateChildren(ValidationConstraints.None);
+            }
+        }
+
         private static DataGridTreeViewNode PortNode(DataGridTreeView tree, int port)
         {
             return tree.Rows.Cast<DataGridTreeViewNode>().Single(node => node.Tag is IGSI2HardwareInterfaceInfo info && info.Port == port);
@@ -60,11 +78,13 @@ namespace GSI2Tests
         public void DiscoveryListsOneEntryPerPortSortedByAddressAndPort()
         {
             UseUnits(
-                "unit 853 7002 Rig 127.0.0.3 255.0.0.0",
-                "port 30000 TCP 1",
-                "unit 853 7001 Bench 127.0.0.2 255.255.0.0",
+                "unit 853 7001 Bench 192.168.50.5 255.255.0.0",
                 "port 5556 TCP 0",
                 "port 5555 UDP 1",
+                "unit 853 7002 Rig 10.40.3.17 255.0.0.0",
+                "port 30000 TCP 1",
+                "unit 853 7005 Desk 127.0.8.2 255.0.0.0",
+                "port 4002 UDP 1",
                 "unit 900 7003 OtherKind 127.0.0.4 255.0.0.0",
                 "port 4000 UDP 1",
                 "unit 853 7004 Busy 127.0.0.5 255.0.0.0 refuse",
@@ -72,15 +92,15 @@ namespace GSI2Tests
 
             List<IGSI2HardwareInterfaceInfo> hardware = platform.HardwareInfoProvider.GetAvailableHardware();
 
-            Assert.Equal(new[] { "127.0.0.2:5555", "127.0.0.2:5556", "127.0.0.3:30000" }, hardware.Select(info => info.IPAddress + ":" + info.Port));
-            IGSI2HardwareInterfaceInfo tcpPort = hardware[1];
+            Assert.Equal(new[] { "10.40.3.17:30000", "127.0.8.2:4002", "192.168.50.5:5555", "192.168.50.5:5556" }, hardware.Select(info => info.IPAddress + ":" + info.Port));
+            IGSI2HardwareInterfaceInfo tcpPort = hardware[3];
             Assert.Equal(EthernetProtocol.TCP, tcpPort.Protocol);
             Assert.Equal("255.255.0.0", tcpPort.SubnetMask);
             Assert.False(tcpPort.PortAvailable);
             Assert.Equal("Bench", tcpPort.Name);
             Assert.Equal("7001", tcpPort.SerialNumber);
-            Assert.Equal(EthernetProtocol.UDP, hardware[0].Protocol);
-            Assert.True(hardware[0].PortAvailable);
+            Assert.Equal(EthernetProtocol.UDP, hardware[2].Protocol);
+            Assert.True(hardware[2].PortAvailable);
         }
 
         [Fact]
@@ -96,17 +116,12 @@ namespace GSI2Tests
         [Fact]
         public void WizardPageAppliesTheCheckedPortWhenValidated()
         {
-            GSI2InterfaceSelectionWizardPage page = (GSI2InterfaceSelectionWizardPage)platform.ProvideWizardPages(WizardPurpose.Configure, 0)[0];
+            GSI2InterfaceSelectionWizardPage page = ConfigurePage();
             DataGridTreeView tree = Tree(page);
             Assert.True(PortNode(tree, 5555).Checked);
 
             PortNode(tree, 30000).Checked = true;
-            using (Form wizard = new Form())
-            {
-                wizard.Controls.Add(page);
-                wizard.Show();
-                wizard.ValidateChildren(ValidationConstraints.None);
-            }
+            Validate(page);
 
             Assert.Equal(EthernetProtocol.TCP, platform.EthernetSettings.EthernetProtocol);
             Assert.Equal("127.0.0.3", platform.GSI2EthernetSettings.ECUIPAddress);
@@ -115,10 +130,50 @@ namespace GSI2Tests
         }
 
         [Fact]
+        public void CheckingAPortUnchecksTheOtherAndUncheckingLeavesNoSelection()
+        {
+            GSI2InterfaceSelectionWizardPage page = ConfigurePage();
+            DataGridTreeView tree = Tree(page);
+            PortNode(tree, 30000).Checked = true;
+            Assert.False(PortNode(tree, 5555).Checked);
+            Assert.Equal(30000, AllControls(page).OfType<GSI2InterfaceSelectionControl>().Single().GetSelectedInterface().Port);
+
+            PortNode(tree, 30000).Checked = false;
+            Validate(page);
+
+            Assert.Equal("127.0.0.2", platform.GSI2EthernetSettings.ECUIPAddress);
+            Assert.Equal(5555, platform.GSI2EthernetSettings.ECUPort);
+        }
+
+        [Fact]
+        public void UnitInTheSubnetOfAnAdapterSelectsThatAdapter()
+        {
+            UnicastIPAddressInformation adapter = NetworkInterface.GetAllNetworkInterfaces()
+                .Where(networkInterface => networkInterface.OperationalStatus == OperationalStatus.Up && networkInterface.NetworkInterfaceType != NetworkInterfaceType.Loopback)
+                .SelectMany(networkInterface => networkInterface.GetIPProperties().UnicastAddresses)
+                .FirstOrDefault(address => address.Address.AddressFamily == AddressFamily.InterNetwork && !System.Net.IPAddress.IsLoopback(address.Address));
+            if (adapter == null)
+            {
+                Console.WriteLine("This machine has no up, non-loopback IPv4 adapter: the loopback adapter is checked instead.");
+            }
+            byte[] address = adapter == null ? new byte[] { 127, 0, 0, 1 } : adapter.Address.GetAddressBytes();
+            byte[] mask = adapter == null ? new byte[] { 255, 0, 0, 0 } : adapter.IPv4Mask.GetAddressBytes();
+            byte[] unit = (byte[])address.Clone();
+            unit[3] = (byte)((address[3] & mask[3]) | ((address[3] + 1) & ~mask[3]));
+            UseUnits($"unit 853 7006 Lab {new System.Net.IPAddress(unit)} {new System.Net.IPAddress(mask)}", "port 5600 UDP 1");
+
+            GSI2InterfaceSelectionWizardPage page = ConfigurePage();
+            PortNode(Tree(page), 5600).Checked = true;
+            Validate(page);
+
+            Assert.Equal(new System.Net.IPAddress(address).ToString(), platform.NetworkAdapterSelection.SelectedAdapter);
+        }
+
+        [Fact]
         public void CurrentInterfaceThatNoUnitHasIsAddedAtTheTopAndChecked()
         {
             platform.GSI2EthernetSettings.ECUIPAddress = "192.0.2.10";
-            GSI2InterfaceSelectionWizardPage page = (GSI2InterfaceSelectionWizardPage)platform.ProvideWizardPages(WizardPurpose.Configure, 0)[0];
+            GSI2InterfaceSelectionWizardPage page = ConfigurePage();
             DataGridTreeView tree = Tree(page);
 
             DataGridTreeViewNode unit = tree.Nodes[0];
