@@ -59,15 +59,14 @@ namespace torneTec.PlatformObjects.GSI2
         };
 
         /// <summary>
-        /// Only four instance slots are marshalled, so a count above 4 would index past
-        /// instance_info in the loop that reads it.
+        /// Only four instance slots are marshalled, so the loop that reads instance_info stops at
+        /// its length whatever count says.
         /// </summary>
         [StructLayout(LayoutKind.Sequential, CharSet = CharSet.Auto)]
         private struct dci_gsi2_rt_eth_info_t
         {
             /// <summary>
-            /// Taken as the loop bound when reading instance_info; it is never checked against the
-            /// array length.
+            /// Taken as the loop bound when reading instance_info, up to the array length.
             /// </summary>
             public byte  count;                                   // number of available ethernet interface instances
             public byte  reserved;
@@ -133,16 +132,18 @@ namespace torneTec.PlatformObjects.GSI2
 
 
             int usedSize = 0;
+            IntPtr errorHandle = new IntPtr(-1);
+            IntPtr deviceListPtr = IntPtr.Zero;
             try
             {
-                IntPtr errorHandle = DsGSI_createErrorHandle();
+                errorHandle = DsGSI_createErrorHandle();
                 if (IsValidHandle(errorHandle))
                 {
                     // Initial guess of five units; if the native side needs more, it reports the
                     // required count and the call is repeated once.
                     uint deviceCount = 5;
                     int structSize = Marshal.SizeOf(typeof(DsGSIDeviceList));
-                    IntPtr deviceListPtr = Marshal.AllocHGlobal((int)deviceCount * structSize);
+                    deviceListPtr = Marshal.AllocHGlobal((int)deviceCount * structSize);
 
                     // Returns 0 on success and -1 on failure; on failure the actual reason is
                     // fetched through getLastError.
@@ -182,68 +183,78 @@ namespace torneTec.PlatformObjects.GSI2
                             {
                                 uint size_of_rt_info = (uint)Marshal.SizeOf(typeof(dci_gsi2_rt_eth_info_t));
                                 IntPtr retInfoPtr = Marshal.AllocHGlobal((int)size_of_rt_info);
-
-                                // size_of_rt_info is in/out: the capacity goes in, and the
-                                // required or used byte count comes back.
-                                usedSize = DsGSI_getRuntimeBuffer(errorHandle, devicePtr, RtEthInstanceInfoMeasurement, 0, retInfoPtr, ref size_of_rt_info);
-
-                                if (-1 == usedSize)
+                                try
                                 {
-                                    // Error occurred during 'getRuntimeBuffer'
-                                    usedSize = DsGSI_getLastError(errorHandle);
-                                    if (DsGSIErrBufferTooSmall == usedSize)
+                                    // size_of_rt_info is in/out: the capacity goes in, and the
+                                    // required or used byte count comes back.
+                                    usedSize = DsGSI_getRuntimeBuffer(errorHandle, devicePtr, RtEthInstanceInfoMeasurement, 0, retInfoPtr, ref size_of_rt_info);
+
+                                    if (-1 == usedSize)
                                     {
-                                        // The needed buffer size is filled into 'size_of_rt_info'; use this value ...
-                                        Marshal.FreeHGlobal(retInfoPtr);
-                                        retInfoPtr = Marshal.AllocHGlobal((int)size_of_rt_info);
+                                        // Error occurred during 'getRuntimeBuffer'
+                                        usedSize = DsGSI_getLastError(errorHandle);
+                                        if (DsGSIErrBufferTooSmall == usedSize)
+                                        {
+                                            // The needed buffer size is filled into 'size_of_rt_info'; use this value ...
+                                            Marshal.FreeHGlobal(retInfoPtr);
+                                            retInfoPtr = Marshal.AllocHGlobal((int)size_of_rt_info);
 
-                                        // ... and start the 'getRuntimeBuffer'-call once more! 
-                                        usedSize = DsGSI_getRuntimeBuffer(errorHandle, devicePtr, RtEthInstanceInfoMeasurement, 0, retInfoPtr, ref size_of_rt_info);
-                                    }
-                                }
-
-                                // The retry overwrote usedSize, so this reflects the second call
-                                // whenever a retry happened.
-                                if (0 == usedSize)
-                                {
-                                    // Success! Continue with 'getRuntimeBuffer' ...
-                                    dci_gsi2_rt_eth_info_t retInfo = (dci_gsi2_rt_eth_info_t)Marshal.PtrToStructure(retInfoPtr, typeof(dci_gsi2_rt_eth_info_t));
-                                    for (int instIx = 0; instIx < retInfo.count; ++instIx)
-                                    {
-                                        IGSI2HardwareInterfaceInfo curInterface = new GSI2HardwareInterfaceInfo();
-                                        curInterface.Protocol = 1 == retInfo.instance_info[instIx].protocol ?
-                                                                EthernetProtocol.Tcp : EthernetProtocol.Udp;
-                                        // All instances of one unit share that unit's address,
-                                        // mask, name and serial; only port, protocol and
-                                        // availability differ.
-                                        curInterface.IPAddress        = GSI2AvailableHardwareHelper.IPAddress_UInt32ToString(deviceList.ip_address);
-                                        curInterface.SubnetMask       = GSI2AvailableHardwareHelper.IPAddress_UInt32ToString(deviceList.subnet_mask);
-                                        curInterface.Port             = retInfo.instance_info[instIx].port;
-                                        curInterface.PortAvailable    = 0 != retInfo.instance_info[instIx].available;
-                                        curInterface.Name             = deviceList.system_name;
-                                        curInterface.SerialNumber     = deviceList.serial_number.ToString();
-
-                                        hardwareList.Add(curInterface);
+                                            // ... and start the 'getRuntimeBuffer'-call once more! 
+                                            usedSize = DsGSI_getRuntimeBuffer(errorHandle, devicePtr, RtEthInstanceInfoMeasurement, 0, retInfoPtr, ref size_of_rt_info);
+                                        }
                                     }
 
+                                    // The retry overwrote usedSize, so this reflects the second call
+                                    // whenever a retry happened.
+                                    if (0 == usedSize)
+                                    {
+                                        // Success! Continue with 'getRuntimeBuffer' ...
+                                        dci_gsi2_rt_eth_info_t retInfo = (dci_gsi2_rt_eth_info_t)Marshal.PtrToStructure(retInfoPtr, typeof(dci_gsi2_rt_eth_info_t));
+                                        for (int instIx = 0; instIx < Math.Min(retInfo.count, retInfo.instance_info.Length); ++instIx)
+                                        {
+                                            IGSI2HardwareInterfaceInfo curInterface = new GSI2HardwareInterfaceInfo();
+                                            curInterface.Protocol = 1 == retInfo.instance_info[instIx].protocol ?
+                                                                    EthernetProtocol.Tcp : EthernetProtocol.Udp;
+                                            // All instances of one unit share that unit's address,
+                                            // mask, name and serial; only port, protocol and
+                                            // availability differ.
+                                            curInterface.IPAddress        = GSI2AvailableHardwareHelper.IPAddress_UInt32ToString(deviceList.ip_address);
+                                            curInterface.SubnetMask       = GSI2AvailableHardwareHelper.IPAddress_UInt32ToString(deviceList.subnet_mask);
+                                            curInterface.Port             = retInfo.instance_info[instIx].port;
+                                            curInterface.PortAvailable    = 0 != retInfo.instance_info[instIx].available;
+                                            curInterface.Name             = deviceList.system_name;
+                                            curInterface.SerialNumber     = deviceList.serial_number.ToString();
+
+                                            hardwareList.Add(curInterface);
+                                        }
+
+                                    }
                                 }
-                                // Frees the native buffer and disconnects the unit even when the
-                                // runtime read failed.
-                                Marshal.FreeHGlobal(retInfoPtr);
-                                usedSize = DsGSI_disconnectDevice(errorHandle, devicePtr);
+                                finally
+                                {
+                                    // Frees the native buffer and disconnects the unit even when
+                                    // the runtime read failed or threw.
+                                    Marshal.FreeHGlobal(retInfoPtr);
+                                    usedSize = DsGSI_disconnectDevice(errorHandle, devicePtr);
+                                }
                             }
                         }
                     }
-
-                    // Skipped when an exception is thrown before this point, so these native
-                    // resources are released only on the normal path.
-                    Marshal.FreeHGlobal(deviceListPtr);
-                    DsGSI_destroyErrorHandle(errorHandle);
                 }
             }
             catch (Exception ex)
             {
                 UnexpectedExceptionLogFactory.CreateLogger().Error(ex);
+            }
+            finally
+            {
+                // Releases the native device list and the error handle on every path, an
+                // exception included.
+                Marshal.FreeHGlobal(deviceListPtr);
+                if (IsValidHandle(errorHandle))
+                {
+                    DsGSI_destroyErrorHandle(errorHandle);
+                }
             }
 
             // Runs after the catch as well, so a partial list is sorted too.

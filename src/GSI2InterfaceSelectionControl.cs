@@ -28,6 +28,12 @@ namespace torneTec.PlatformObjects.GSI2
         /// </summary>
         private DataGridTreeViewNode checkedNode = null;
 
+        /// <summary>
+        /// The italic font of the rows that show a selection not found on this machine; one for
+        /// each rebuild, disposed at the next one and with this control.
+        /// </summary>
+        private Font missingNodeFont = null;
+
         private System.ComponentModel.IContainer components;
         private DataGridTreeView m_SelectionDataTreeView;
         private System.Windows.Forms.Button m_LoadHostNamesButton;
@@ -155,9 +161,9 @@ namespace torneTec.PlatformObjects.GSI2
                     interfaceNode.Tag = null;
                     nodeDictForAutomationDevice.Add(hardwareInfo.IPAddress, interfaceNode);
 
-                    if (string.Empty != hostName)
+                    // Where several units resolve to the same host name, the first one keeps it.
+                    if (string.Empty != hostName && !nodeDictForHostName.ContainsKey(hostName))
                     {
-                        // Two units resolving to the same host name would make Add throw here.
                         nodeDictForHostName.Add(hostName, interfaceNode);
                     }
                 }
@@ -192,6 +198,9 @@ namespace torneTec.PlatformObjects.GSI2
             if ((null != currentSelection) && (null == checkedNode)
                 && !GSI2AvailableHardwareHelper.IsLocalHostIPAddress(currentSelection.IPAddress))
             {
+                missingNodeFont?.Dispose();
+                missingNodeFont = new Font(m_SelectionDataTreeView.Font, m_SelectionDataTreeView.Font.Style | FontStyle.Italic);
+
                 // missing AutomationDevice: must be _created_ ...
                 DataGridTreeViewNode interfaceNode = null;
                 if (nodeDictForAutomationDevice.ContainsKey(currentSelection.IPAddress))
@@ -225,8 +234,7 @@ namespace torneTec.PlatformObjects.GSI2
                     interfaceNode.Checked = false;
                     interfaceNode.Tag = null;
 
-                    interfaceNode.DefaultCellStyle.Font
-                        = new Font(m_SelectionDataTreeView.Font, m_SelectionDataTreeView.Font.Style | FontStyle.Italic);
+                    interfaceNode.DefaultCellStyle.Font = missingNodeFont;
                     interfaceNode.DefaultCellStyle.ForeColor = SystemColors.GrayText;
                 }
 
@@ -237,8 +245,7 @@ namespace torneTec.PlatformObjects.GSI2
                 missingPortNode.Checked = true;
                 missingPortNode.Tag = currentSelection;
 
-                missingPortNode.DefaultCellStyle.Font
-                        = new Font(m_SelectionDataTreeView.Font, m_SelectionDataTreeView.Font.Style | FontStyle.Italic);
+                missingPortNode.DefaultCellStyle.Font = missingNodeFont;
                 missingPortNode.DefaultCellStyle.ForeColor = SystemColors.GrayText;
 
                 // Make the missing port node the checked node again
@@ -399,6 +406,10 @@ namespace torneTec.PlatformObjects.GSI2
             if (disposing && (null != components))
             {
                 components.Dispose();
+            }
+            if (disposing)
+            {
+                missingNodeFont?.Dispose();
             }
 
             // delegate to the base class...

@@ -420,9 +420,8 @@ namespace torneTec.PlatformObjects.GSI2
             set
             {
                 // Grid input is in KB and converted to bytes, so 64 becomes 65536. Very large
-                // inputs overflow int silently in an unchecked context before verification sees
-                // them.
-                EthernetReceiveBufferSize = value * 1024;
+                // inputs overflow int, which throws before verification sees them.
+                EthernetReceiveBufferSize = checked(value * 1024);
                 // The byte setter has already notified under this name. This second notification
                 // follows only when the byte setter did not throw.
                 if (this.PropertyChanged != null) PropertyChanged(this, new PropertyChangedEventArgs("EthernetReceiveBufferSizeForGrid"));
@@ -515,7 +514,7 @@ namespace torneTec.PlatformObjects.GSI2
 
             set
             {
-                EthernetSendBufferSize = value * 1024;
+                EthernetSendBufferSize = checked(value * 1024);
                 if (this.PropertyChanged != null) PropertyChanged(this, new PropertyChangedEventArgs("EthernetSendBufferSizeForGrid"));
             }
         }

@@ -464,13 +464,7 @@ namespace torneTec.PlatformObjects.GSI2
                 // blank, or equals DefaultPathVariable. A null value throws here before anything
                 // is written.
                 bool isDefault = value.ToLowerInvariant().Contains(LogFilePathConverter.DefaultPath.ToLowerInvariant()) || value.Trim().Equals(string.Empty) || value.ToLowerInvariant().Equals(LogFilePathConverter.DefaultPathVariable.ToLowerInvariant());
-                object modifiedValue = isDefault ? 0x1 : 0x0;
-
-                // The default flag is written before verification and its result is not checked,
-                // so a later failure can leave the flag changed while the directory stays the
-                // same.
-                this.platform.SetDevicePropertyValue("UseTlLogDirDefault", modifiedValue);
-                modifiedValue = isDefault ? LogFilePathConverter.DefaultPath : value;
+                object modifiedValue = isDefault ? LogFilePathConverter.DefaultPath : value;
                 object correctedInvalidValue = null;
 
                 bool setValue = true;
@@ -508,6 +502,8 @@ namespace torneTec.PlatformObjects.GSI2
                             modifiedValue = correctedInvalidValue;
                         }
                     }
+                    // The default flag is written only with the directory that it belongs to.
+                    this.EvalBool(this.platform.SetDevicePropertyValue("UseTlLogDirDefault", isDefault ? 0x1 : 0x0));
                     setValue = platform.SetDevicePropertyValue("TlLogDir", modifiedValue);
                     this.EvalBool(setValue);
                 }
@@ -534,10 +530,9 @@ namespace torneTec.PlatformObjects.GSI2
             }
             set
             {
-                // This multiplies in int, so values above 2047 MB overflow. For example, 2048 *
-                // 1024 * 1024 wraps to int.MinValue without an exception, unless the build checks
-                // arithmetic.
-                this.MaximumFileSize = value * 1024 * 1024;
+                // This multiplies in int, so values above 2047 MB overflow, which throws rather
+                // than writing a wrapped size.
+                this.MaximumFileSize = checked(value * 1024 * 1024);
                 if (PropertyChanged != null)
                 {
                     PropertyChanged(this, new PropertyChangedEventArgs(nameof(MaxFileSizeForGrid)));
