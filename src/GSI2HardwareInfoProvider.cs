@@ -131,7 +131,7 @@ namespace torneTec.PlatformObjects.GSI2
             List<IGSI2HardwareInterfaceInfo> hardwareList = new List<IGSI2HardwareInterfaceInfo>();
 
 
-            int usedSize = 0;
+            int status = 0;
             IntPtr errorHandle = new IntPtr(-1);
             IntPtr deviceListPtr = IntPtr.Zero;
             try
@@ -147,15 +147,15 @@ namespace torneTec.PlatformObjects.GSI2
 
                     // Returns 0 on success and -1 on failure; on failure the actual reason is
                     // fetched through getLastError.
-                    usedSize = DsGSI_findDevices(errorHandle, deviceListPtr, ref deviceCount, DsNumberGSI2, 0);
+                    status = DsGSI_findDevices(errorHandle, deviceListPtr, ref deviceCount, DsNumberGSI2, 0);
 
-                    if (-1 == usedSize)
+                    if (-1 == status)
                     {
                         // Error occurred during 'findDevices'
-                        usedSize = DsGSI_getLastError(errorHandle);
+                        status = DsGSI_getLastError(errorHandle);
                         // Only the buffer-too-small error is retried, and only once; any other
-                        // code leaves usedSize nonzero, so the device loop is skipped.
-                        if (DsGSIErrBufferTooSmall == usedSize)
+                        // code leaves status nonzero, so the device loop is skipped.
+                        if (DsGSIErrBufferTooSmall == status)
                         {
                             // The needed buffer size is filled into 'deviceCount'; use this value ...
                             Marshal.FreeHGlobal(deviceListPtr);
@@ -164,66 +164,66 @@ namespace torneTec.PlatformObjects.GSI2
                             deviceListPtr = Marshal.AllocHGlobal((int)deviceCount * structSize);
 
                             // ... and start the 'findDevices'-call once more! 
-                            usedSize = DsGSI_findDevices(errorHandle, deviceListPtr, ref deviceCount, DsNumberGSI2, 0);
+                            status = DsGSI_findDevices(errorHandle, deviceListPtr, ref deviceCount, DsNumberGSI2, 0);
                         }
                     }
 
                     // The same variable holds either the call result or an error code, so 0 means
                     // success on both the first call and the retry.
-                    if (0 == usedSize)
+                    if (0 == status)
                     {
                         // Success! Continue with 'findDevices' ...
                         for (int deviceIx = 0; deviceIx < deviceCount; ++deviceIx)
                         {
-                            DsGSIDeviceList deviceList = (DsGSIDeviceList)Marshal.PtrToStructure(IntPtr.Add(deviceListPtr, deviceIx * structSize), typeof(DsGSIDeviceList));
+                            DsGSIDeviceList device = (DsGSIDeviceList)Marshal.PtrToStructure(IntPtr.Add(deviceListPtr, deviceIx * structSize), typeof(DsGSIDeviceList));
                             // Key 0 is passed to connectDevice; units that cannot be connected are
                             // skipped without an entry.
-                            IntPtr devicePtr = DsGSI_connectDevice(errorHandle, deviceList.ip_address, 0);
+                            IntPtr devicePtr = DsGSI_connectDevice(errorHandle, device.ip_address, 0);
                             if (IsValidHandle(devicePtr))
                             {
                                 uint size_of_rt_info = (uint)Marshal.SizeOf(typeof(dci_gsi2_rt_eth_info_t));
-                                IntPtr retInfoPtr = Marshal.AllocHGlobal((int)size_of_rt_info);
+                                IntPtr rtInfoPtr = Marshal.AllocHGlobal((int)size_of_rt_info);
                                 try
                                 {
                                     // size_of_rt_info is in/out: the capacity goes in, and the
                                     // required or used byte count comes back.
-                                    usedSize = DsGSI_getRuntimeBuffer(errorHandle, devicePtr, RtEthInstanceInfoMeasurement, 0, retInfoPtr, ref size_of_rt_info);
+                                    status = DsGSI_getRuntimeBuffer(errorHandle, devicePtr, RtEthInstanceInfoMeasurement, 0, rtInfoPtr, ref size_of_rt_info);
 
-                                    if (-1 == usedSize)
+                                    if (-1 == status)
                                     {
                                         // Error occurred during 'getRuntimeBuffer'
-                                        usedSize = DsGSI_getLastError(errorHandle);
-                                        if (DsGSIErrBufferTooSmall == usedSize)
+                                        status = DsGSI_getLastError(errorHandle);
+                                        if (DsGSIErrBufferTooSmall == status)
                                         {
                                             // The needed buffer size is filled into 'size_of_rt_info'; use this value ...
-                                            Marshal.FreeHGlobal(retInfoPtr);
-                                            retInfoPtr = Marshal.AllocHGlobal((int)size_of_rt_info);
+                                            Marshal.FreeHGlobal(rtInfoPtr);
+                                            rtInfoPtr = Marshal.AllocHGlobal((int)size_of_rt_info);
 
                                             // ... and start the 'getRuntimeBuffer'-call once more! 
-                                            usedSize = DsGSI_getRuntimeBuffer(errorHandle, devicePtr, RtEthInstanceInfoMeasurement, 0, retInfoPtr, ref size_of_rt_info);
+                                            status = DsGSI_getRuntimeBuffer(errorHandle, devicePtr, RtEthInstanceInfoMeasurement, 0, rtInfoPtr, ref size_of_rt_info);
                                         }
                                     }
 
-                                    // The retry overwrote usedSize, so this reflects the second call
+                                    // The retry overwrote status, so this reflects the second call
                                     // whenever a retry happened.
-                                    if (0 == usedSize)
+                                    if (0 == status)
                                     {
                                         // Success! Continue with 'getRuntimeBuffer' ...
-                                        dci_gsi2_rt_eth_info_t retInfo = (dci_gsi2_rt_eth_info_t)Marshal.PtrToStructure(retInfoPtr, typeof(dci_gsi2_rt_eth_info_t));
-                                        for (int instIx = 0; instIx < Math.Min(retInfo.count, retInfo.instance_info.Length); ++instIx)
+                                        dci_gsi2_rt_eth_info_t rtInfo = (dci_gsi2_rt_eth_info_t)Marshal.PtrToStructure(rtInfoPtr, typeof(dci_gsi2_rt_eth_info_t));
+                                        for (int instIx = 0; instIx < Math.Min(rtInfo.count, rtInfo.instance_info.Length); ++instIx)
                                         {
                                             IGSI2HardwareInterfaceInfo curInterface = new GSI2HardwareInterfaceInfo();
-                                            curInterface.Protocol = 1 == retInfo.instance_info[instIx].protocol ?
+                                            curInterface.Protocol = CfgXcpConfigTypeTCP == rtInfo.instance_info[instIx].protocol ?
                                                                     EthernetProtocol.Tcp : EthernetProtocol.Udp;
                                             // All instances of one unit share that unit's address,
                                             // mask, name and serial; only port, protocol and
                                             // availability differ.
-                                            curInterface.IPAddress        = GSI2AvailableHardwareHelper.IPAddress_UInt32ToString(deviceList.ip_address);
-                                            curInterface.SubnetMask       = GSI2AvailableHardwareHelper.IPAddress_UInt32ToString(deviceList.subnet_mask);
-                                            curInterface.Port             = retInfo.instance_info[instIx].port;
-                                            curInterface.PortAvailable    = 0 != retInfo.instance_info[instIx].available;
-                                            curInterface.Name             = deviceList.system_name;
-                                            curInterface.SerialNumber     = deviceList.serial_number.ToString();
+                                            curInterface.IPAddress        = GSI2AvailableHardwareHelper.IPAddress_UInt32ToString(device.ip_address);
+                                            curInterface.SubnetMask       = GSI2AvailableHardwareHelper.IPAddress_UInt32ToString(device.subnet_mask);
+                                            curInterface.Port             = rtInfo.instance_info[instIx].port;
+                                            curInterface.PortAvailable    = 0 != rtInfo.instance_info[instIx].available;
+                                            curInterface.Name             = device.system_name;
+                                            curInterface.SerialNumber     = device.serial_number.ToString();
 
                                             hardwareList.Add(curInterface);
                                         }
@@ -234,8 +234,8 @@ namespace torneTec.PlatformObjects.GSI2
                                 {
                                     // Frees the native buffer and disconnects the unit even when
                                     // the runtime read failed or threw.
-                                    Marshal.FreeHGlobal(retInfoPtr);
-                                    usedSize = DsGSI_disconnectDevice(errorHandle, devicePtr);
+                                    Marshal.FreeHGlobal(rtInfoPtr);
+                                    status = DsGSI_disconnectDevice(errorHandle, devicePtr);
                                 }
                             }
                         }
@@ -288,7 +288,7 @@ namespace torneTec.PlatformObjects.GSI2
                 }
                 if (false == isSortedIn)
                 {
-                    // not inserted into 'sortList', thus attach ...
+                    // not inserted into 'sortedList', thus attach ...
                     sortedList.Add(curInterface);
                 }
             }
