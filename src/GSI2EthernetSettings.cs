@@ -242,14 +242,14 @@ namespace torneTec.PlatformObjects.GSI2
 				this.platform.CheckDeviceStateDisconnected();
 
 				// check the given value to be a valid host name or IP address
-				string traceInfo;
-				// traceInfo receives the value that gets stored, not the raw input. An invalid
+				string validatedAddress;
+				// validatedAddress receives the value that gets stored, not the raw input. An invalid
 				// value from an interactive edit is dropped without an error, and the grid still
 				// gets notified.
-				if (IpAddressHelper.IsValidIpAddressOrHostName(value, out traceInfo))
+				if (IpAddressHelper.IsValidIpAddressOrHostName(value, out validatedAddress))
 				{
 					// set the new IP address or host name
-					if (this.platform.SetDevicePropertyValue("ECUIPAddress", traceInfo) == false)
+					if (this.platform.SetDevicePropertyValue("ECUIPAddress", validatedAddress) == false)
 						throw new COMException(CommonResources.IDS_EXCEPT_PROP_WRITE_ERROR);
 				}
 				else if (this.platform.IsAutomated)
@@ -297,11 +297,11 @@ namespace torneTec.PlatformObjects.GSI2
 				// written, unless the device hands back a corrected value.
 				object newValue = value;
 				// verify the given value
-				object rvalue = null;
+				object correctedValue = null;
 				bool doSetProperty = true;
 				try
 				{
-					((IXcpPlatformBase)this.platform.Device).VerifyPropertyValue(33554437, newValue, ref rvalue);
+					((IXcpPlatformBase)this.platform.Device).VerifyPropertyValue(33554437, newValue, ref correctedValue);
 				}
 				catch (Exception exc)
 				{
@@ -324,13 +324,13 @@ namespace torneTec.PlatformObjects.GSI2
 				if (doSetProperty)
 				{
 					// the given value wasn't ok but the device corrected it
-					if (rvalue != null)
+					if (correctedValue != null)
 					{
 						// throw ArgumentException for python backwards compatibility
 						if (this.platform.IsAutomated)
 							throw new ArgumentException();
 						else
-							newValue = rvalue;
+							newValue = correctedValue;
 					}
 					// set the new TCP port
 					doSetProperty = this.platform.SetDevicePropertyValue("ECUPort", newValue);

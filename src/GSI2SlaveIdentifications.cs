@@ -195,8 +195,8 @@ namespace torneTec.PlatformObjects.GSI2
                     // Convert.ChangeType rounds fractional values, so 1.6 selects entry 2. Values
                     // outside 0 to 3 throw ArgumentOutOfRangeException instead of
                     // ArgumentException.
-                    int portNumber = (int)Convert.ChangeType(index, typeof(int));
-                    return this.slaveIdentifications[portNumber];
+                    int slot = (int)Convert.ChangeType(index, typeof(int));
+                    return this.slaveIdentifications[slot];
                 }
                 catch (InvalidCastException)
                 {

@@ -255,15 +255,15 @@ namespace torneTec.PlatformObjects.GSI2
                 }
 
                 object newValueToSet = value;
-                object caughtExceptionLimit = null;
-                bool readSuccessfull = true;
+                object correctedValue = null;
+                bool valueVerified = true;
 
                 // The device checks the value against the numeric code for this timeout. A
                 // non-null limit coming back means the value was out of range and carries the
                 // value to use instead.
                 try
                 {
-                    ((torneTec.Common.InterfaceDefinitions.DeviceInterfacesLib.XCP.IXcpPlatformBase)this.platform.Device).VerifyPropertyValue(0x01000007, newValueToSet, ref caughtExceptionLimit);
+                    ((torneTec.Common.InterfaceDefinitions.DeviceInterfacesLib.XCP.IXcpPlatformBase)this.platform.Device).VerifyPropertyValue(0x01000007, newValueToSet, ref correctedValue);
                 }
                 catch (System.Exception ex)
                 {
@@ -277,13 +277,13 @@ namespace torneTec.PlatformObjects.GSI2
                     }
                     else
                     {
-                        readSuccessfull = false;
+                        valueVerified = false;
                     }
                 }
 
-                if (readSuccessfull)
+                if (valueVerified)
                 {
-                    if (caughtExceptionLimit != null)
+                    if (correctedValue != null)
                     {
                         // Automation rejects an out-of-range value outright, while the grid clamps
                         // it to the limit the device returned.
@@ -293,7 +293,7 @@ namespace torneTec.PlatformObjects.GSI2
                         }
                         else
                         {
-                            newValueToSet = caughtExceptionLimit;
+                            newValueToSet = correctedValue;
                         }
                     }
 
@@ -337,14 +337,14 @@ namespace torneTec.PlatformObjects.GSI2
                 }
 
                 object newValueToSet = value;
-                object caughtExceptionLimit = null;
-                bool readSuccessfull = true;
+                object correctedValue = null;
+                bool valueVerified = true;
 
                 // The same verify, clamp and store steps as T1, using this timeout's own device
                 // code and property name.
                 try
                 {
-                    ((torneTec.Common.InterfaceDefinitions.DeviceInterfacesLib.XCP.IXcpPlatformBase)this.platform.Device).VerifyPropertyValue(0x01000008, newValueToSet, ref caughtExceptionLimit);
+                    ((torneTec.Common.InterfaceDefinitions.DeviceInterfacesLib.XCP.IXcpPlatformBase)this.platform.Device).VerifyPropertyValue(0x01000008, newValueToSet, ref correctedValue);
                 }
                 catch (System.Exception ex)
                 {
@@ -355,13 +355,13 @@ namespace torneTec.PlatformObjects.GSI2
                     }
                     else
                     {
-                        readSuccessfull = false;
+                        valueVerified = false;
                     }
                 }
 
-                if (readSuccessfull)
+                if (valueVerified)
                 {
-                    if (caughtExceptionLimit != null)
+                    if (correctedValue != null)
                     {
                         if (this.platform.IsAutomated)
                         {
@@ -369,7 +369,7 @@ namespace torneTec.PlatformObjects.GSI2
                         }
                         else
                         {
-                            newValueToSet = caughtExceptionLimit;
+                            newValueToSet = correctedValue;
                         }
                     }
 
@@ -409,14 +409,14 @@ namespace torneTec.PlatformObjects.GSI2
                 }
 
                 object newValueToSet = value;
-                object caughtExceptionLimit = null;
-                bool readSuccessfull = true;
+                object correctedValue = null;
+                bool valueVerified = true;
 
                 // The same verify, clamp and store steps as T1, using this timeout's own device
                 // code and property name.
                 try
                 {
-                    ((torneTec.Common.InterfaceDefinitions.DeviceInterfacesLib.XCP.IXcpPlatformBase)this.platform.Device).VerifyPropertyValue(0x01000009, newValueToSet, ref caughtExceptionLimit);
+                    ((torneTec.Common.InterfaceDefinitions.DeviceInterfacesLib.XCP.IXcpPlatformBase)this.platform.Device).VerifyPropertyValue(0x01000009, newValueToSet, ref correctedValue);
                 }
                 catch (System.Exception ex)
                 {
@@ -427,13 +427,13 @@ namespace torneTec.PlatformObjects.GSI2
                     }
                     else
                     {
-                        readSuccessfull = false;
+                        valueVerified = false;
                     }
                 }
 
-                if (readSuccessfull)
+                if (valueVerified)
                 {
-                    if (caughtExceptionLimit != null)
+                    if (correctedValue != null)
                     {
                         if (this.platform.IsAutomated)
                         {
@@ -441,7 +441,7 @@ namespace torneTec.PlatformObjects.GSI2
                         }
                         else
                         {
-                            newValueToSet = caughtExceptionLimit;
+                            newValueToSet = correctedValue;
                         }
                     }
 
