@@ -301,7 +301,7 @@ namespace torneTec.PlatformObjects.GSI2
 				bool doSetProperty = true;
 				try
 				{
-					((IXcpPlatformBase)this.platform.Device).VerifyPropertyValue(33554437, newValue, ref correctedValue);
+					((IXcpPlatformBase)this.platform.Device).VerifyPropertyValue(0x02000005, newValue, ref correctedValue);
 				}
 				catch (Exception exc)
 				{

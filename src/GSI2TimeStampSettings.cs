@@ -626,7 +626,7 @@ namespace torneTec.PlatformObjects.GSI2
                 try
                 {
                     ((IXcpPlatformBase)platform.Device).VerifyPropertyValue(
-                        16777222, preValue, ref validatedValue);
+                        0x01000006, preValue, ref validatedValue);
                 }
                 catch (Exception ex)
                 {

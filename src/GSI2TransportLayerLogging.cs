@@ -470,7 +470,7 @@ namespace torneTec.PlatformObjects.GSI2
                 bool setValue = true;
                 try
                 {
-                    (this.platform.Device as IXcpPlatformBase).VerifyPropertyValue(16777228, modifiedValue, ref correctedInvalidValue);
+                    (this.platform.Device as IXcpPlatformBase).VerifyPropertyValue(0x0100000C, modifiedValue, ref correctedInvalidValue);
                 }
                 catch (Exception verifyException)
                 {
@@ -562,7 +562,7 @@ namespace torneTec.PlatformObjects.GSI2
                 bool setValue = true;
                 try
                 {
-                    (this.platform.Device as IXcpPlatformBase).VerifyPropertyValue(16777226, modifiedValue, ref correctedInvalidValue);
+                    (this.platform.Device as IXcpPlatformBase).VerifyPropertyValue(0x0100000A, modifiedValue, ref correctedInvalidValue);
                 }
                 catch (Exception verifyException)
                 {
