@@ -47,35 +47,31 @@ namespace torneTec.PlatformObjects.GSI2
             InitializeComponent();
 
             // *** Add table colums ***
-            int columnIndex
-                = (int)SelectionDataGridTreeViewColumns.Name;
-            // The initial value is overwritten at once; the Name column ends up at index 0 only
-            // because it is the first column added.
-            columnIndex = m_SelectionDataTreeView.Columns.Add(new DataGridTreeViewColumn());
+            int columnIndex = m_SelectionDataTreeView.Columns.Add(new DataGridTreeViewColumn());
             m_SelectionDataTreeView.Columns[columnIndex].Name = Resources.IDS_GSI2InterfaceSelection_ColumnCaption_Name;
             m_SelectionDataTreeView.Columns[columnIndex].HeaderText = Resources.IDS_GSI2InterfaceSelection_ColumnCaption_Name;
-            m_SelectionDataTreeView.Columns[columnIndex].FillWeight = (float)175.0;
+            m_SelectionDataTreeView.Columns[columnIndex].FillWeight = 175F;
 
             columnIndex
                 = m_SelectionDataTreeView.Columns.Add(
                     Resources.IDS_GSI2InterfaceSelection_ColumnCaption_IPAddress, Resources.IDS_GSI2InterfaceSelection_ColumnCaption_IPAddress);
-            m_SelectionDataTreeView.Columns[columnIndex].FillWeight = (float)100.0;
+            m_SelectionDataTreeView.Columns[columnIndex].FillWeight = 100F;
 
             columnIndex
                = m_SelectionDataTreeView.Columns.Add(
                    Resources.IDS_GSI2InterfaceSelection_ColumnCaption_HostName, Resources.IDS_GSI2InterfaceSelection_ColumnCaption_HostName);
-            m_SelectionDataTreeView.Columns[columnIndex].FillWeight = (float)100.0;
+            m_SelectionDataTreeView.Columns[columnIndex].FillWeight = 100F;
 
             columnIndex
                 = m_SelectionDataTreeView.Columns.Add(
                     Resources.IDS_GSI2InterfaceSelection_ColumnCaption_Protocol, Resources.IDS_GSI2InterfaceSelection_ColumnCaption_Protocol);
-            m_SelectionDataTreeView.Columns[columnIndex].FillWeight = (float)100.0;
+            m_SelectionDataTreeView.Columns[columnIndex].FillWeight = 100F;
 
             columnIndex
                 = m_SelectionDataTreeView.Columns.Add(
                     Resources.IDS_GSI2InterfaceSelection_ColumnCaption_SerialNumber,
                     Resources.IDS_GSI2InterfaceSelection_ColumnCaption_SerialNumber);
-            m_SelectionDataTreeView.Columns[columnIndex].FillWeight = (float)100.0;
+            m_SelectionDataTreeView.Columns[columnIndex].FillWeight = 100F;
 
             foreach (DataGridViewColumn column in m_SelectionDataTreeView.Columns)
             {

@@ -199,7 +199,7 @@ namespace torneTec.PlatformObjects.GSI2
       // removed between the check and the call on another thread could leave it null.
       if (this.PropertyChanged == null)
         return;
-      this.PropertyChanged((object) this, new PropertyChangedEventArgs(propertyName));
+      this.PropertyChanged(this, new PropertyChangedEventArgs(propertyName));
     }
   }
 }

@@ -520,10 +520,9 @@ namespace torneTec.PlatformObjects.GSI2
         {
             get
             {
-                TimeStampResolution tsr = TimeStampResolution.tsrMiliSecond;
                 // Reads the stored device value on every call; an unmapped stored value throws
                 // from Translate.
-                tsr = (TimeStampResolution)platform.GetPropertyValueFromDeviceProperty("XcpTSResolution");
+                TimeStampResolution tsr = (TimeStampResolution)platform.GetPropertyValueFromDeviceProperty("XcpTSResolution");
                 return Translate(tsr);
             }
 
@@ -532,8 +531,7 @@ namespace torneTec.PlatformObjects.GSI2
                 // Settings may only change while disconnected; this check runs before any
                 // conversion or write.
                 platform.CheckDeviceStateDisconnected();
-                TimeStampResolution tsr = TimeStampResolution.tsrMiliSecond;
-                tsr = Translate(value);
+                TimeStampResolution tsr = Translate(value);
                 platform.SetPropertyValueToDeviceProperties("XcpTSResolution", tsr);
                 // The event is raised only after the device property is written, so listeners
                 // always read the new value.
