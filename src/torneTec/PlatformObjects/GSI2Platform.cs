@@ -868,7 +868,7 @@ namespace torneTec.PlatformObjects
                     // The AutomationFlag makes IsAutomated true while the class member runs.
                     // Because of this, ProtocolLayerVersion and TransportLayerVersion throw
                     // instead of returning the default text when called through COM.
-                    using (AutomationFlag afg = new AutomationFlag(true))
+                    using (new AutomationFlag(true))
                     {
                         return ActiveVariableDescription;
                     }
@@ -888,7 +888,7 @@ namespace torneTec.PlatformObjects
                 }
                 else
                 {
-                    using (AutomationFlag afg = new AutomationFlag(true))
+                    using (new AutomationFlag(true))
                     {
                         return CalibrationState;
                     }
@@ -908,7 +908,7 @@ namespace torneTec.PlatformObjects
                 }
                 else
                 {
-                    using (AutomationFlag afg = new AutomationFlag(true))
+                    using (new AutomationFlag(true))
                     {
                         return Capabilities;
                     }
@@ -928,7 +928,7 @@ namespace torneTec.PlatformObjects
                 }
                 else
                 {
-                    using (AutomationFlag afg = new AutomationFlag(true))
+                    using (new AutomationFlag(true))
                     {
                         return ConfigurationCheck;
                     }
@@ -948,7 +948,7 @@ namespace torneTec.PlatformObjects
                 }
                 else
                 {
-                    using (AutomationFlag afg = new AutomationFlag(true))
+                    using (new AutomationFlag(true))
                     {
                         return ConnectionState;
                     }
@@ -968,7 +968,7 @@ namespace torneTec.PlatformObjects
                 }
                 else
                 {
-                    using (AutomationFlag afg = new AutomationFlag(true))
+                    using (new AutomationFlag(true))
                     {
                         return DisplayName;
                     }
@@ -988,7 +988,7 @@ namespace torneTec.PlatformObjects
                 }
                 else
                 {
-                    using (AutomationFlag afg = new AutomationFlag(true))
+                    using (new AutomationFlag(true))
                     {
                         return ECUImageFullPath;
                     }
@@ -1008,7 +1008,7 @@ namespace torneTec.PlatformObjects
                 }
                 else
                 {
-                    using (AutomationFlag afg = new AutomationFlag(true))
+                    using (new AutomationFlag(true))
                     {
                         return EPK_A2L;
                     }
@@ -1028,7 +1028,7 @@ namespace torneTec.PlatformObjects
                 }
                 else
                 {
-                    using (AutomationFlag afg = new AutomationFlag(true))
+                    using (new AutomationFlag(true))
                     {
                         return EPK_ECU;
                     }
@@ -1048,7 +1048,7 @@ namespace torneTec.PlatformObjects
                 }
                 else
                 {
-                    using (AutomationFlag afg = new AutomationFlag(true))
+                    using (new AutomationFlag(true))
                     {
                         return EPK_Image;
                     }
@@ -1068,7 +1068,7 @@ namespace torneTec.PlatformObjects
                 }
                 else
                 {
-                    using (AutomationFlag afg = new AutomationFlag(true))
+                    using (new AutomationFlag(true))
                     {
                         return EthernetSettings;
                     }
@@ -1088,7 +1088,7 @@ namespace torneTec.PlatformObjects
                 }
                 else
                 {
-                    using (AutomationFlag afg = new AutomationFlag(true))
+                    using (new AutomationFlag(true))
                     {
                         return GSI2EthernetSettings;
                     }
@@ -1108,7 +1108,7 @@ namespace torneTec.PlatformObjects
                 }
                 else
                 {
-                    using (AutomationFlag afg = new AutomationFlag(true))
+                    using (new AutomationFlag(true))
                     {
                         return GSI2InstanceSelection;
                     }
@@ -1128,7 +1128,7 @@ namespace torneTec.PlatformObjects
                 }
                 else
                 {
-                    using (AutomationFlag afg = new AutomationFlag(true))
+                    using (new AutomationFlag(true))
                     {
                         return GSI2Settings;
                     }
@@ -1148,7 +1148,7 @@ namespace torneTec.PlatformObjects
                 }
                 else
                 {
-                    using (AutomationFlag afg = new AutomationFlag(true))
+                    using (new AutomationFlag(true))
                     {
                         return GSI2TransportLayerSettings;
                     }
@@ -1168,7 +1168,7 @@ namespace torneTec.PlatformObjects
                 }
                 else
                 {
-                    using (AutomationFlag afg = new AutomationFlag(true))
+                    using (new AutomationFlag(true))
                     {
                         return GeneralSettings;
                     }
@@ -1188,7 +1188,7 @@ namespace torneTec.PlatformObjects
                 }
                 else
                 {
-                    using (AutomationFlag afg = new AutomationFlag(true))
+                    using (new AutomationFlag(true))
                     {
                         return IsAssignable;
                     }
@@ -1208,7 +1208,7 @@ namespace torneTec.PlatformObjects
                 }
                 else
                 {
-                    using (AutomationFlag afg = new AutomationFlag(true))
+                    using (new AutomationFlag(true))
                     {
                         return MeasurementState;
                     }
@@ -1228,7 +1228,7 @@ namespace torneTec.PlatformObjects
                 }
                 else
                 {
-                    using (AutomationFlag afg = new AutomationFlag(true))
+                    using (new AutomationFlag(true))
                     {
                         return MemorySegments;
                     }
@@ -1248,7 +1248,7 @@ namespace torneTec.PlatformObjects
                 }
                 else
                 {
-                    using (AutomationFlag afg = new AutomationFlag(true))
+                    using (new AutomationFlag(true))
                     {
                         return Name;
                     }
@@ -1268,7 +1268,7 @@ namespace torneTec.PlatformObjects
                 }
                 else
                 {
-                    using (AutomationFlag afg = new AutomationFlag(true))
+                    using (new AutomationFlag(true))
                     {
                         return NetworkAdapterSelection;
                     }
@@ -1288,7 +1288,7 @@ namespace torneTec.PlatformObjects
                 }
                 else
                 {
-                    using (AutomationFlag afg = new AutomationFlag(true))
+                    using (new AutomationFlag(true))
                     {
                         return PageConcept;
                     }
@@ -1308,7 +1308,7 @@ namespace torneTec.PlatformObjects
                 }
                 else
                 {
-                    using (AutomationFlag afg = new AutomationFlag(true))
+                    using (new AutomationFlag(true))
                     {
                         return PlugState;
                     }
@@ -1328,7 +1328,7 @@ namespace torneTec.PlatformObjects
                 }
                 else
                 {
-                    using (AutomationFlag afg = new AutomationFlag(true))
+                    using (new AutomationFlag(true))
                     {
                         return ProposedCalibrationState;
                     }
@@ -1348,7 +1348,7 @@ namespace torneTec.PlatformObjects
                 }
                 else
                 {
-                    using (AutomationFlag afg = new AutomationFlag(true))
+                    using (new AutomationFlag(true))
                     {
                         return ProtocolLayerVersion;
                     }
@@ -1368,7 +1368,7 @@ namespace torneTec.PlatformObjects
                 }
                 else
                 {
-                    using (AutomationFlag afg = new AutomationFlag(true))
+                    using (new AutomationFlag(true))
                     {
                         return SessionStates;
                     }
@@ -1388,7 +1388,7 @@ namespace torneTec.PlatformObjects
                 }
                 else
                 {
-                    using (AutomationFlag afg = new AutomationFlag(true))
+                    using (new AutomationFlag(true))
                     {
                         return SlaveIdentification;
                     }
@@ -1408,7 +1408,7 @@ namespace torneTec.PlatformObjects
                 }
                 else
                 {
-                    using (AutomationFlag afg = new AutomationFlag(true))
+                    using (new AutomationFlag(true))
                     {
                         return TransportLayerVersion;
                     }
@@ -1428,7 +1428,7 @@ namespace torneTec.PlatformObjects
                 }
                 else
                 {
-                    using (AutomationFlag afg = new AutomationFlag(true))
+                    using (new AutomationFlag(true))
                     {
                         return Type;
                     }
@@ -1448,7 +1448,7 @@ namespace torneTec.PlatformObjects
                 }
                 else
                 {
-                    using (AutomationFlag afg = new AutomationFlag(true))
+                    using (new AutomationFlag(true))
                     {
                         return UniqueName;
                     }
@@ -1468,7 +1468,7 @@ namespace torneTec.PlatformObjects
                 }
                 else
                 {
-                    using (AutomationFlag afg = new AutomationFlag(true))
+                    using (new AutomationFlag(true))
                     {
                         return VariableDescriptions;
                     }
@@ -1486,7 +1486,7 @@ namespace torneTec.PlatformObjects
             }
             else
             {
-                using (AutomationFlag afg = new AutomationFlag(true))
+                using (new AutomationFlag(true))
                 {
                     ActivateDataPageFreezing();
                 }
@@ -1502,7 +1502,7 @@ namespace torneTec.PlatformObjects
             }
             else
             {
-                using (AutomationFlag afg = new AutomationFlag(true))
+                using (new AutomationFlag(true))
                 {
                     return CanStartMeasurement();
                 }
@@ -1518,7 +1518,7 @@ namespace torneTec.PlatformObjects
             }
             else
             {
-                using (AutomationFlag afg = new AutomationFlag(true))
+                using (new AutomationFlag(true))
                 {
                     return CanStartOnlineCalibration();
                 }
@@ -1534,7 +1534,7 @@ namespace torneTec.PlatformObjects
             }
             else
             {
-                using (AutomationFlag afg = new AutomationFlag(true))
+                using (new AutomationFlag(true))
                 {
                     return CanStopMeasurement();
                 }
@@ -1550,7 +1550,7 @@ namespace torneTec.PlatformObjects
             }
             else
             {
-                using (AutomationFlag afg = new AutomationFlag(true))
+                using (new AutomationFlag(true))
                 {
                     return CanStopOnlineCalibration();
                 }
@@ -1566,7 +1566,7 @@ namespace torneTec.PlatformObjects
             }
             else
             {
-                using (AutomationFlag afg = new AutomationFlag(true))
+                using (new AutomationFlag(true))
                 {
                     ClearQuickStartConfiguration();
                 }
@@ -1587,7 +1587,7 @@ namespace torneTec.PlatformObjects
             }
             else
             {
-                using (AutomationFlag afg = new AutomationFlag(true))
+                using (new AutomationFlag(true))
                 {
                     // The explicit interface call goes straight to the base implementation, inside
                     // the automation flag.
@@ -1605,7 +1605,7 @@ namespace torneTec.PlatformObjects
             }
             else
             {
-                using (AutomationFlag afg = new AutomationFlag(true))
+                using (new AutomationFlag(true))
                 {
                     CopyReferencePageToWorkingPage();
                 }
@@ -1621,7 +1621,7 @@ namespace torneTec.PlatformObjects
             }
             else
             {
-                using (AutomationFlag afg = new AutomationFlag(true))
+                using (new AutomationFlag(true))
                 {
                     CopyWorkingPageToReferencePage();
                 }
@@ -1638,7 +1638,7 @@ namespace torneTec.PlatformObjects
             }
             else
             {
-                using (AutomationFlag afg = new AutomationFlag(true))
+                using (new AutomationFlag(true))
                 {
                     base.Disconnect();
                 }
@@ -1654,7 +1654,7 @@ namespace torneTec.PlatformObjects
             }
             else
             {
-                using (AutomationFlag afg = new AutomationFlag(true))
+                using (new AutomationFlag(true))
                 {
                     PrepareECUForQuickStart();
                 }
@@ -1671,7 +1671,7 @@ namespace torneTec.PlatformObjects
             }
             else
             {
-                using (AutomationFlag afg = new AutomationFlag(true))
+                using (new AutomationFlag(true))
                 {
                     base.StartMeasurement();
                 }
@@ -1688,7 +1688,7 @@ namespace torneTec.PlatformObjects
             }
             else
             {
-                using (AutomationFlag afg = new AutomationFlag(true))
+                using (new AutomationFlag(true))
                 {
                     base.StartOnlineCalibration();
                 }
@@ -1705,7 +1705,7 @@ namespace torneTec.PlatformObjects
             }
             else
             {
-                using (AutomationFlag afg = new AutomationFlag(true))
+                using (new AutomationFlag(true))
                 {
                     base.StopMeasurement();
                 }
@@ -1722,7 +1722,7 @@ namespace torneTec.PlatformObjects
             }
             else
             {
-                using (AutomationFlag afg = new AutomationFlag(true))
+                using (new AutomationFlag(true))
                 {
                     base.StopOnlineCalibration();
                 }
@@ -1864,13 +1864,13 @@ namespace torneTec.PlatformObjects
         {
             // The legacy description is turned into the modern model through the variables
             // management service, and the raster is built from that.
-            var variableDescripton = ServiceProvider.GetService<torneTec.ControlDesk.VariablesManagementInterfaces.IVariablesManagement>().VarDescWrapperConverter.GetModernForLegacy((legacyVariableDescription));
+            var variableDescription = ServiceProvider.GetService<torneTec.ControlDesk.VariablesManagementInterfaces.IVariablesManagement>().VarDescWrapperConverter.GetModernForLegacy(legacyVariableDescription);
             torneTec.Common.MessageHandler.IMessageHandler messagehandler = MessageHandlerFactory.CreateMessageHandler(MessageWrapper.MainModuleNumber, MessageWrapper.SubModuleNumber, MessageWrapper.ModuleName);
 
             // A new XcpRaster is built on every call, replacing the earlier one. It is bound to
             // the transport layer instance selected at this moment, so selecting a different
             // instance later has no effect on it.
-            xcpRasterProvider = new XcpRaster(messagehandler, variableDescripton, new TransportLayerInfo(torneTec.Common.VariableFramework.RasterService.Provider.Xcp.TransportLayer.TransportLayer.GSI, GSI2InstanceSelection.SelectedInstance.TransportLayerInstance));
+            xcpRasterProvider = new XcpRaster(messagehandler, variableDescription, new TransportLayerInfo(torneTec.Common.VariableFramework.RasterService.Provider.Xcp.TransportLayer.TransportLayer.GSI, GSI2InstanceSelection.SelectedInstance.TransportLayerInstance));
 
             return xcpRasterProvider.RasterProvider;
         }
