@@ -400,12 +400,9 @@ namespace torneTec.PlatformObjects.GSI2
                 // The connection check comes before the write, so a connected device leaves the
                 // stored flag unchanged and no event is raised.
                 platform.CheckDeviceStateDisconnected();
-                int convers_value;
-                convers_value = (value == true)
-                    ? 1
-                    : 0;
+                int storedValue = value ? 1 : 0;
 
-                platform.SetPropertyValueToDeviceProperties("ReadXCPSettingsFromECU", convers_value);
+                platform.SetPropertyValueToDeviceProperties("ReadXCPSettingsFromECU", storedValue);
 
                 if (this.PropertyChanged != null)
                 {
@@ -455,12 +452,9 @@ namespace torneTec.PlatformObjects.GSI2
                     throw new COMException(PlatformObjects.XCP.Resources.XcpResource.IDS_ERROR_NOT_ALLOWED_WHILE_READ_SETTINGS_FROM_ECU_IS_DEACTIVED);
                 }
 
-                int convers_value;
-                convers_value = (value == true)
-                    ? 1
-                    : 0;
+                int storedValue = value ? 1 : 0;
 
-                platform.SetPropertyValueToDeviceProperties("PreferXCPSettingsFromECU", convers_value);
+                platform.SetPropertyValueToDeviceProperties("PreferXCPSettingsFromECU", storedValue);
 
                 // Unlike the Read setters, this raises an event only for automation calls. UI
                 // edits raise none here.
@@ -487,12 +481,9 @@ namespace torneTec.PlatformObjects.GSI2
             set
             {
                 platform.CheckDeviceStateDisconnected();
-                int convers_value;
-                convers_value = (value == true)
-                    ? 1
-                    : 0;
+                int storedValue = value ? 1 : 0;
 
-                platform.SetPropertyValueToDeviceProperties("ReadXCPSettingsFromA2L", convers_value);
+                platform.SetPropertyValueToDeviceProperties("ReadXCPSettingsFromA2L", storedValue);
 
                 if (this.PropertyChanged != null)
                 {
@@ -539,12 +530,9 @@ namespace torneTec.PlatformObjects.GSI2
                     throw new COMException(PlatformObjects.XCP.Resources.XcpResource.IDS_ERROR_NOT_ALLOWED_WHILE_READ_SETTINGS_FROM_A2L_IS_DEACTIVED);
                 }
 
-                int convers_value;
-                convers_value = (value == true)
-                    ? 1
-                    : 0;
+                int storedValue = value ? 1 : 0;
 
-                platform.SetPropertyValueToDeviceProperties("PreferXCPSettingsFromA2L", convers_value);
+                platform.SetPropertyValueToDeviceProperties("PreferXCPSettingsFromA2L", storedValue);
                 if (this.PropertyChanged != null && AutomationFlag.IsAutomated)
                     this.PropertyChanged.Invoke(this, new PropertyChangedEventArgs("PreferXCPSettingsFromA2L"));
 
@@ -576,13 +564,10 @@ namespace torneTec.PlatformObjects.GSI2
                     platform.CheckDeviceStateDisconnected();
                 }
 
-                int convers_value;
-                convers_value = (value == true)
-                    ? 1
-                    : 0;
+                int storedValue = value ? 1 : 0;
 
                 // Like the other flags, true is stored as 1 and false as 0.
-                platform.SetPropertyValueToDeviceProperties("GetStatusEnabled", convers_value);
+                platform.SetPropertyValueToDeviceProperties("GetStatusEnabled", storedValue);
 
                 if (this.PropertyChanged != null)
                 {
