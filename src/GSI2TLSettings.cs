@@ -19,7 +19,7 @@ namespace torneTec.PlatformObjects.GSI2
     public class GSI2TLSettings : IPmGSI2TransportLayerSettings, INotifyPropertyChanged
     {
         /// <summary>
-        /// Construktor
+        /// Constructor
         /// </summary>
         public GSI2TLSettings(GSI2Platform platform)
         {
